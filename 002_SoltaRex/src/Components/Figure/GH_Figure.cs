@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Grasshopper.Kernel;
-using Rhino.Geometry;
 using SoltaRex.Components.Params;
 using System.Drawing;
 

@@ -117,8 +117,9 @@ namespace SoltaRex.Components.Viewer
                         var vp = canvas.Viewport;
                         var msg = Bounds;
                         // When the frame is off screen, drawing is skipped, but the bounds the
-                        // viewport returns are still written back.
-                        if (!vp.IsVisible(ref msg, 10f)) { Bounds = msg; break; }
+                        // viewport returns are still written back and the overlay is synced, which
+                        // hides it.
+                        if (!vp.IsVisible(ref msg, 10f)) { Bounds = msg; Owner.SyncOverlay(canvas); break; }
                         Bounds = msg;
                         var capsule = GH_Capsule.CreateCapsule(Bounds, GH_Palette.Hidden, 5, 0);
                         capsule.AddInputGrip(InputGrip.Y);

@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Parameters;
 using Grasshopper.Kernel.Types;
-using Rhino.Geometry;
 using System.Drawing;
 using SoltaRex.Components.Params;
 using Color = System.Drawing.Color;
-using static SoltaRex.Components.Plots.PlotlyHelper;
+using static SoltaRex.PlotlyHelper;
 
 namespace SoltaRex.Components.Plots.Obsolete
 {

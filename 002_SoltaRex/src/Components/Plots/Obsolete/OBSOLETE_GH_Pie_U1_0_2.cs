@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Parameters;
 using Grasshopper.Kernel.Types;
-using Rhino.Geometry;
 using System.Drawing;
 using SoltaRex.Components.Params;
-using static SoltaRex.Components.Plots.PlotlyHelper;
+using static SoltaRex.PlotlyHelper;
 
 namespace SoltaRex.Components.Plots.Obsolete
 {

@@ -5,10 +5,9 @@ using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Parameters;
 using Grasshopper.Kernel.Types;
-using Rhino.Geometry;
 using System.Drawing;
 using SoltaRex.Components.Params;
-using static SoltaRex.Components.Plots.PlotlyHelper;
+using static SoltaRex.PlotlyHelper;
 
 namespace SoltaRex.Components.Plots.Obsolete
 {
