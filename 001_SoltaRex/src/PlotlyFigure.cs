@@ -116,7 +116,7 @@ if (fig.layout) {
     fig.layout.template = null;
   }
 }
-Plotly.newPlot('chart', fig.data, fig.layout, { displaylogo: false, responsive: true });
+Plotly.newPlot('chart', fig.data, fig.layout, Object.assign({ displaylogo: false, responsive: true }, fig.config));
 
 var _toastTimer = null;
 function showCopyToast(msg) {

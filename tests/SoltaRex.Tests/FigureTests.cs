@@ -1,5 +1,7 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Grasshopper.Kernel.Types;
 using Newtonsoft.Json;
 using SoltaRex.Components.Conversion;
@@ -136,6 +138,31 @@ namespace SoltaRex.Tests
             _def.Solve();
             Assert.StartsWith("Could not write file: ", Errors(toHtml).Single());
             Assert.Empty(Out(toHtml.Params.Output[0]));
+        }
+
+        /// <summary>Runs the page's script in Node with a Plotly and a document that only record newPlot's config.</summary>
+        private static string NewPlotConfig(string html)
+        {
+            var script = Regex.Match(html, "<script>(.*?)</script>", RegexOptions.Singleline).Groups[1].Value;
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file,
+                "var Plotly = { newPlot: function (id, data, layout, config) { console.log(JSON.stringify(config)); } };\n" +
+                "var document = { getElementById: function () { return { on: function () {} }; } };\n" + script);
+            var node = Process.Start(new ProcessStartInfo("node", "\"" + file + "\"") { RedirectStandardOutput = true, UseShellExecute = false });
+            var output = node.StandardOutput.ReadToEnd().Trim();
+            node.WaitForExit();
+            File.Delete(file);
+            return output;
+        }
+
+        [Fact]
+        public void PageHandsTheExportFormatToNewPlot()
+        {
+            var figure = Figure(" SVG ");
+            _def.Solve();
+            Assert.Equal(J("{'displaylogo':false,'responsive':true,'toImageButtonOptions':{'format':'svg'}}"),
+                NewPlotConfig(Single<PlotlyFigure>(figure).ToHtml()));
+            Assert.Equal(J("{'displaylogo':false,'responsive':true}"), NewPlotConfig(new PlotlyFigure(Single<PlotlyFigure>(figure).Traces).ToHtml()));
         }
 
         [Fact]
