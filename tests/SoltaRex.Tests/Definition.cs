@@ -19,7 +19,13 @@ namespace SoltaRex.Tests
     /// </summary>
     public class Definition
     {
-        public static readonly GH_AssemblyInfo Info = Instances.ComponentServer.LoadAssembly(typeof(SCInfo).Assembly);
+        public static readonly GH_AssemblyInfo Info;
+
+        // A static constructor, so the plug-in is loaded before the first document is made.
+        static Definition()
+        {
+            Info = Instances.ComponentServer.LoadAssembly(typeof(SCInfo).Assembly);
+        }
 
         public GH_Document Document { get; } = new GH_Document();
 

@@ -271,7 +271,7 @@ namespace SoltaRex.Tests
             Type(scatter.Params.Input[8], "g");
             _def.Solve();
             Assert.Equal(J("{'type':'scatter','x':[1.0,2.0],'y':[3.0,4.0],'mode':'lines+markers','marker':{'size':8.0}," +
-                "'hovertemplate':'%{customdata[0]}','customdata':[['p'],['q']],'legendgroup':'g'}"), Json(Props2D(scatter)));
+                "'hovertemplate':'%{customdata[0]}','customdata':[['p'],['q']],'legendgroup':'g'}"), Json(Props(scatter)));
             Assert.False(((IGH_VariableParameterComponent)scatter).CanInsertParameter(GH_ParameterSide.Input, 9));
 
             // Custom data that no template shows is only warned about.
@@ -280,9 +280,6 @@ namespace SoltaRex.Tests
             Assert.Equal(new[] { "Custom Data is connected but no Hover Template is set. Use %{customdata[0]} in the HT input to display it." },
                 Warnings(scatter));
         }
-
-        private static System.Collections.Generic.Dictionary<string, object> Props2D(GH_Scatter2D scatter) =>
-            ((PlotlyTrace)Out(scatter.Params.Output[0]).Single()).Props;
 
         [Fact]
         public void Scatter3DTakesHoverTemplateAndCustomData()
