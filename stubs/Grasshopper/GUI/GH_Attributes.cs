@@ -13,7 +13,6 @@ namespace Grasshopper.Kernel
     {
         RectangleF Bounds { get; set; }
         PointF Pivot { get; set; }
-        bool Selected { get; set; }
         PointF InputGrip { get; }
         PointF OutputGrip { get; }
         void PerformLayout();

@@ -40,7 +40,6 @@ namespace Grasshopper.Kernel
     {
         DateTime Version { get; }
         Guid UpgradeFrom { get; }
-        Guid UpgradeTo { get; }
         IGH_DocumentObject Upgrade(IGH_DocumentObject target, GH_Document document);
     }
 

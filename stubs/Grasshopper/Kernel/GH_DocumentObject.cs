@@ -8,20 +8,18 @@ using System.Linq;
 namespace Grasshopper.Kernel
 {
     public enum GH_Exposure { hidden = -1, primary = 2, secondary = 4, tertiary = 8, quarternary = 16 }
-    public enum GH_RuntimeMessageLevel { Blank, Remark, Warning, Error }
+    public enum GH_RuntimeMessageLevel { Warning, Error }
     public enum GH_ParamAccess { item, list, tree }
     public enum GH_ParameterSide { Input, Output }
-    public enum GH_GetterResult { success, cancel }
+    public enum GH_GetterResult { cancel }
 
     public interface IGH_DocumentObject
     {
         Guid ComponentGuid { get; }
-        Guid InstanceGuid { get; }
         string Name { get; set; }
         string NickName { get; set; }
         string Description { get; set; }
         string Category { get; set; }
-        string SubCategory { get; set; }
         GH_Exposure Exposure { get; }
         Bitmap Icon_24x24 { get; }
         IGH_Attributes Attributes { get; }
@@ -47,7 +45,6 @@ namespace Grasshopper.Kernel
         }
 
         public abstract Guid ComponentGuid { get; }
-        public Guid InstanceGuid { get; } = Guid.NewGuid();
         public string Name { get; set; }
         public string NickName { get; set; }
         public string Description { get; set; }

@@ -9,7 +9,7 @@ using Grasshopper.Kernel.Types;
 
 namespace Grasshopper.Kernel.Special
 {
-    public enum GH_ValueListMode { CheckList, DropDown, Sequence, Cycle }
+    public enum GH_ValueListMode { CheckList, DropDown }
 
     public class GH_ValueListItem
     {
