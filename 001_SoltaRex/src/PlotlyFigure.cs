@@ -88,9 +88,10 @@ namespace SoltaRex
         /// </summary>
         public string ToHtml()
         {
-            // The JSON is embedded directly as a script literal, so strings in props containing
-            // "</script>" would end the script block early.
-            var json = ToJson();
+            // The JSON is embedded directly as a script literal. "<" only occurs inside its strings,
+            // so writing it as \u003c keeps the values and stops a "</script>" in a prop from ending
+            // the script block early.
+            var json = ToJson().Replace("<", "\\u003c");
 
             var sb = new StringBuilder();
             sb.AppendLine("<!DOCTYPE html>");

@@ -140,13 +140,13 @@ namespace SoltaRex.Tests
             Assert.Empty(Out(toHtml.Params.Output[0]));
         }
 
-        /// <summary>Runs the page's script in Node with a Plotly and a document that only record newPlot's config.</summary>
-        private static string NewPlotConfig(string html)
+        /// <summary>Runs the page's script in Node with a Plotly and a document that only record one of newPlot's arguments.</summary>
+        private static string NewPlotArgument(string html, string argument = "config")
         {
             var script = Regex.Match(html, "<script>(.*?)</script>", RegexOptions.Singleline).Groups[1].Value;
             var file = Path.GetTempFileName();
             File.WriteAllText(file,
-                "var Plotly = { newPlot: function (id, data, layout, config) { console.log(JSON.stringify(config)); } };\n" +
+                "var Plotly = { newPlot: function (id, data, layout, config) { console.log(JSON.stringify(" + argument + ")); } };\n" +
                 "var document = { getElementById: function () { return { on: function () {} }; } };\n" + script);
             var node = Process.Start(new ProcessStartInfo("node", "\"" + file + "\"") { RedirectStandardOutput = true, UseShellExecute = false });
             var output = node.StandardOutput.ReadToEnd().Trim();
@@ -161,8 +161,13 @@ namespace SoltaRex.Tests
             var figure = Figure(" SVG ");
             _def.Solve();
             Assert.Equal(J("{'displaylogo':false,'responsive':true,'toImageButtonOptions':{'format':'svg'}}"),
-                NewPlotConfig(Single<PlotlyFigure>(figure).ToHtml()));
-            Assert.Equal(J("{'displaylogo':false,'responsive':true}"), NewPlotConfig(new PlotlyFigure(Single<PlotlyFigure>(figure).Traces).ToHtml()));
+                NewPlotArgument(Single<PlotlyFigure>(figure).ToHtml()));
+            Assert.Equal(J("{'displaylogo':false,'responsive':true}"), NewPlotArgument(new PlotlyFigure(Single<PlotlyFigure>(figure).Traces).ToHtml()));
+
+            // A closing script tag in a prop stays text in the page.
+            var fig = Single<PlotlyFigure>(figure);
+            fig.Traces[0].Props["name"] = "a </script> b";
+            Assert.Equal(J("'a </script> b'"), NewPlotArgument(fig.ToHtml(), "data[0].name"));
         }
 
         [Fact]

@@ -228,6 +228,18 @@ namespace SoltaRex.Tests
             Type(fit.Params.Input[6], true);
             _def.Solve();
             Assert.Equal(new object[] { "lines" }, Out(fit.Params.Output[0]).Cast<PlotlyTrace>().Select(t => t.Props["mode"]));
+
+            // Two points can't take the default degree 2, nor any a negative one.
+            var few = _def.Add(new GH_PolyFit2D());
+            Type(few.Params.Input[0], 0.0, 1.0);
+            Type(few.Params.Input[1], 1.0, 2.0);
+            foreach (var degree in new[] { 2, -1 })
+            {
+                Type(few.Params.Input[5], degree);
+                _def.Solve();
+                Assert.Equal(new[] { "Degree must be at least 0 and less than the number of points." }, Errors(few));
+                Assert.Empty(Out(few.Params.Output[0]));
+            }
         }
 
         [Fact]
@@ -296,6 +308,11 @@ namespace SoltaRex.Tests
             _def.Solve();
             Assert.Equal(J("{'type':'scatter3d','x':[1.0,2.0],'y':[3.0,4.0],'z':[5.0,6.0],'mode':'markers','marker':{'size':4.0,'color':'rgb(0,255,0)'}," +
                 "'hovertemplate':'%{customdata[0]}','customdata':[['p'],['q']]}"), Json(Props(scatter)));
+
+            // Only the last extra can be removed, so Custom Data never takes Hover Template's place.
+            var variable = (IGH_VariableParameterComponent)scatter;
+            Assert.False(variable.CanRemoveParameter(GH_ParameterSide.Input, 7));
+            Assert.True(variable.CanRemoveParameter(GH_ParameterSide.Input, 8));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Types;
@@ -33,6 +34,16 @@ namespace SoltaRex.Tests
             Assert.Equal(J("[[0.0,'#FF0000'],[0.5,'rgba(0,0,255,0.502)'],[1.0,'#FFFFFF']]"), Single<GH_String>(even).Value);
             Assert.Equal(J("[[0.2,'#FF0000'],[0.2,'#0000FF']]"), Single<GH_String>(placed).Value);
             Assert.Equal(Single<GH_String>(even).Value, Json(Props(heatmap)["colorscale"]));
+
+            // A culture with a decimal comma writes the same alpha.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                _def.Solve();
+                Assert.Equal(J("[[0.0,'#FF0000'],[0.5,'rgba(0,0,255,0.502)'],[1.0,'#FFFFFF']]"), Single<GH_String>(even).Value);
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]

@@ -94,6 +94,13 @@ namespace SoltaRex.Components.Plots
             DA.GetData(9, ref fitName);
             DA.GetData(10, ref legendGroup);
 
+            // A fit of degree d needs at least d + 1 points.
+            if (degree < 0 || xList.Count <= degree)
+            {
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Degree must be at least 0 and less than the number of points.");
+                return;
+            }
+
             var traces = new List<PlotlyTrace>();
 
             // Fit Only drops only the scatter trace; the fit and R² below are still computed and
@@ -128,8 +135,9 @@ namespace SoltaRex.Components.Plots
             // Residuals are measured at the original x values, not at the 200 plotted samples.
             double ssRes = yList.Zip(xList, (y, x) => y - Evaluate(coeffs, x)).Sum(r => r * r);
             double ssTot = yList.Sum(y => (y - yMean) * (y - yMean));
-            // R² = 1 − SSres/SStot. For example, SSres=2 and SStot=8 give 0.75.
-            double r2 = 1 - ssRes / ssTot;
+            // R² = 1 − SSres/SStot. For example, SSres=2 and SStot=8 give 0.75. When all Y are equal
+            // SStot is 0 and the fit is exact, so R² is 1.
+            double r2 = ssTot > 0 ? 1 - ssRes / ssTot : 1;
 
             string lineName = string.IsNullOrWhiteSpace(fitName) ? "Poly Fit" : fitName;
             if (showR2)

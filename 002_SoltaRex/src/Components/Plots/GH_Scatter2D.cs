@@ -59,9 +59,9 @@ namespace SoltaRex.Components.Plots
 
         public bool CanRemoveParameter(GH_ParameterSide side, int index)
         {
-            // Only the extras past the six core inputs can be removed; the core inputs are always
-            // kept.
-            return side == GH_ParameterSide.Input && index >= CoreParamCount;
+            // Only the last of the extras past the six core inputs can be removed, so each extra
+            // keeps the position CreateParameter assigns it; the core inputs are always kept.
+            return side == GH_ParameterSide.Input && index >= CoreParamCount && index == Params.Input.Count - 1;
         }
 
         public IGH_Param CreateParameter(GH_ParameterSide side, int index)

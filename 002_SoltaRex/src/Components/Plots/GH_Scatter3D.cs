@@ -65,8 +65,9 @@ namespace SoltaRex.Components.Plots
             if (side != GH_ParameterSide.Input)
                 return false;
 
-            // Only allow removing indices >= 7 (our extra params)
-            return index >= CoreParamCount;
+            // Only allow removing the last of the extra params (indices >= 7), so Custom Data never
+            // shifts into Hover Template's place.
+            return index >= CoreParamCount && index == Params.Input.Count - 1;
         }
 
         public IGH_Param CreateParameter(GH_ParameterSide side, int index)

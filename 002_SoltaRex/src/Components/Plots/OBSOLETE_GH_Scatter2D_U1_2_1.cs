@@ -82,8 +82,9 @@ namespace SoltaRex.Components.Plots
 
         public bool CanRemoveParameter(GH_ParameterSide side, int index)
         {
-            // Only the extras can be removed; the six core inputs stay fixed.
-            return side == GH_ParameterSide.Input && index >= CoreParamCount;
+            // Only the last extra can be removed, which keeps the extras' order matching the switch
+            // in CreateParameter; the six core inputs stay fixed.
+            return side == GH_ParameterSide.Input && index >= CoreParamCount && index == Params.Input.Count - 1;
         }
 
         public IGH_Param CreateParameter(GH_ParameterSide side, int index)

@@ -4,6 +4,7 @@ namespace SoltaRex.Components.Utils
     using System;
     using System.Collections.Generic;
     using System.Drawing;
+    using System.Globalization;
     using Grasshopper.Kernel;
 
     public class GH_ColorscaleBuilder : GH_Component
@@ -113,7 +114,7 @@ namespace SoltaRex.Components.Utils
             if (color.A < 255)
             {
                 var alpha = color.A / 255d;
-                return $"rgba({color.R},{color.G},{color.B},{alpha:0.###})";
+                return $"rgba({color.R},{color.G},{color.B},{alpha.ToString("0.###", CultureInfo.InvariantCulture)})";
             }
 
             return $"#{color.R:X2}{color.G:X2}{color.B:X2}";
