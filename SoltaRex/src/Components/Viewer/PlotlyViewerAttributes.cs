@@ -25,9 +25,9 @@ namespace SoltaRex.Components.Viewer
 
         public PlotlyViewerAttributes(GH_Viewer owner) : base(owner)
         {
-            // The extra 24 is the drag strip height, so the view area starts out near DefaultW by
-            // DefaultH.
-            Bounds = new RectangleF(0f, 0f, DefaultW, DefaultH + 24f);
+            // The extra DragMargin is the drag strip height, so the view area starts out near
+            // DefaultW by DefaultH.
+            Bounds = new RectangleF(0f, 0f, DefaultW, DefaultH + DragMargin);
         }
 
         public RectangleF ViewArea { get; private set; }
@@ -89,7 +89,7 @@ namespace SoltaRex.Components.Viewer
                     Pivot.X,
                     Pivot.Y,
                     DefaultW,
-                    DefaultH + 24f);
+                    DefaultH + DragMargin);
 
                 // Layout must run before the overlay sync so the overlay reads the new view area.
                 Layout();
@@ -114,13 +114,12 @@ namespace SoltaRex.Components.Viewer
                 
                 case GH_CanvasChannel.Objects:
                     {
-                        var vp = canvas.Viewport;
-                        var msg = Bounds;
+                        var frame = Bounds;
                         // When the frame is off screen, drawing is skipped, but the bounds the
                         // viewport returns are still written back and the overlay is synced, which
                         // hides it.
-                        if (!vp.IsVisible(ref msg, 10f)) { Bounds = msg; Owner.SyncOverlay(canvas); break; }
-                        Bounds = msg;
+                        if (!canvas.Viewport.IsVisible(ref frame, 10f)) { Bounds = frame; Owner.SyncOverlay(canvas); break; }
+                        Bounds = frame;
                         var capsule = GH_Capsule.CreateCapsule(Bounds, GH_Palette.Hidden, 5, 0);
                         capsule.AddInputGrip(InputGrip.Y);
                         capsule.Render(graphics, Selected, Owner.Locked, true);
@@ -147,12 +146,11 @@ namespace SoltaRex.Components.Viewer
         {
             // Below 40% zoom the label would be too small to read, so it is not drawn.
             if (canvas.Viewport.Zoom < 0.4f) return;
-            var btnSpace = DragMargin;
             var r = new RectangleF(
                 Bounds.X + Border + 4f,                      
                 Bounds.Y + Border,                           
                 Bounds.Width - Border * 2f - 8f,             
-                btnSpace                                     
+                DragMargin
             );
 
             // In a frame too narrow or too short the label is skipped instead of drawing a clipped
