@@ -24,7 +24,7 @@ namespace SoltaRex.Upgrades {
                 .MapInput(2, 1)
                 .MapInput(3, 2)
                 .MapInput(4, 3)
-                .MapAllOuputs()
+                .MapAllOutputs()
                 .Execute();
 
             return newComp;

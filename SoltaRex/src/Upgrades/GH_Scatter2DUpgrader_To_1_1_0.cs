@@ -19,7 +19,7 @@ namespace SoltaRex.Upgrades {
             var helper = new GH_ComponentUpgradeHelper(oldComp, this.UpgradeTo);
             var newComp = helper
                     .MapAllInputs()
-                    .MapAllOuputs()
+                    .MapAllOutputs()
                     .Execute();
 
             return newComp;
@@ -44,7 +44,7 @@ namespace SoltaRex.Upgrades {
             var helper = new GH_ComponentUpgradeHelper(oldComp, this.UpgradeTo);
             var newComp = helper
                     .MapAllInputs()
-                    .MapAllOuputs()
+                    .MapAllOutputs()
                     .Execute();
 
             return newComp;

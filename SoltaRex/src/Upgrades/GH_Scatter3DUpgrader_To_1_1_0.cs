@@ -18,7 +18,7 @@ namespace SoltaRex.Upgrades {
             // outputs are mapped in bulk.
             var newComp = helper
                     .MapAllInputs()
-                    .MapAllOuputs()
+                    .MapAllOutputs()
                     .Execute();
 
             return newComp;

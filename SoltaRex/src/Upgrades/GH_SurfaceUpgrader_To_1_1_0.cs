@@ -20,7 +20,7 @@ namespace SoltaRex.Upgrades {
                 .MapInput(0, 0)
                 .MapInput(2, 1)
                 .MapInput(3, 2)
-                .MapAllOuputs()
+                .MapAllOutputs()
                 .Execute();
 
             return newComp;

@@ -139,12 +139,12 @@ namespace SoltaRex.Components.Plots
 
                 // Color.Empty counts as not given; the marker then has no colour key and Plotly's
                 // palette picks one.
-                string hexColor = (b < colors.Count && colors[b] != Color.Empty)
+                string rgbColor = (b < colors.Count && colors[b] != Color.Empty)
                     ? PlotlyHelper.ColorToRgb(colors[b])
                     : null;
 
                 Dictionary<string, object> markerDict = new Dictionary<string, object> { ["size"] = size };
-                if (hexColor != null) markerDict["color"] = hexColor;
+                if (rgbColor != null) markerDict["color"] = rgbColor;
 
                 var t = new Dictionary<string, object>
                 {
@@ -173,7 +173,7 @@ namespace SoltaRex.Components.Plots
                         ["name"]              = name + " hull",
                         ["showlegend"]        = false
                     };
-                    if (hexColor != null) ht["color"] = hexColor;
+                    if (rgbColor != null) ht["color"] = rgbColor;
 
                     traces.Add(new PlotlyTrace(ht));
                 }

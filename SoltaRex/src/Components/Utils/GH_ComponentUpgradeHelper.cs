@@ -37,7 +37,7 @@ namespace SoltaRex.Plugin.Components.Utils
             return this;
         }
 
-        public GH_ComponentUpgradeHelper MapAllOuputs()
+        public GH_ComponentUpgradeHelper MapAllOutputs()
         {
             _mapAllOutputs = true;
             return this;
