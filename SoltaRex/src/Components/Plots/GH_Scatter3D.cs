@@ -111,13 +111,13 @@ namespace SoltaRex.Components.Plots
             }
 
             // Normalize extra param names
-            if (Params.Input.Count > 7)
+            if (Params.Input.Count > CoreParamCount)
             {
-                Params.Input[7].Name = "Hover Template";
-                Params.Input[7].NickName = "Hover Template";
-                Params.Input[7].Description = "Plotly hovertemplate string. Use %{x}, %{y}, %{z}, %{customdata[0]}, etc. Append <extra></extra> to hide the trace name box.";
-                Params.Input[7].Access = GH_ParamAccess.item;
-                Params.Input[7].Optional = true;
+                Params.Input[CoreParamCount].Name = "Hover Template";
+                Params.Input[CoreParamCount].NickName = "Hover Template";
+                Params.Input[CoreParamCount].Description = "Plotly hovertemplate string. Use %{x}, %{y}, %{z}, %{customdata[0]}, etc. Append <extra></extra> to hide the trace name box.";
+                Params.Input[CoreParamCount].Access = GH_ParamAccess.item;
+                Params.Input[CoreParamCount].Optional = true;
             }
 
             if (Params.Input.Count > 8)
@@ -185,8 +185,8 @@ namespace SoltaRex.Components.Plots
 
             // The count guard keeps these positional reads from hitting indices that do not exist
             // when the extras are absent.
-            if (Params.Input.Count > 7)
-                DA.GetData(7, ref hoverTemplate);
+            if (Params.Input.Count > CoreParamCount)
+                DA.GetData(CoreParamCount, ref hoverTemplate);
             if (Params.Input.Count > 8)
                 DA.GetDataList(8, customDataList);
 

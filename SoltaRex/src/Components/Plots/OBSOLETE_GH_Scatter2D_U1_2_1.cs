@@ -46,7 +46,7 @@ namespace SoltaRex.Components.Plots
             pManager.AddNumberParameter("Y", "Y", "Y values.", GH_ParamAccess.list);
             pManager.AddTextParameter("Name", "N", "Trace name shown in legend.", GH_ParamAccess.item, "");
 
-            var mode = pManager.AddIntegerParameter("Mode", "M", "Drawing mode.", GH_ParamAccess.item, 0);
+            pManager.AddIntegerParameter("Mode", "M", "Drawing mode.", GH_ParamAccess.item, 0);
             // Index 3 is the Mode input just added, so the cast to Param_Integer holds while
             // registration order is unchanged.
             var modeParam = (Param_Integer)pManager[3];
@@ -74,7 +74,7 @@ namespace SoltaRex.Components.Plots
             if (side != GH_ParameterSide.Input) return false;
             // Allows up to six extras in polynomial mode or three otherwise, giving a maximum of
             // 12 or 9 inputs.
-            int max = _polyMode ? 6 + 6 : 6 + 3;
+            int max = _polyMode ? CoreParamCount + 6 : CoreParamCount + 3;
             // Extras may only be appended at the end, which keeps their order matching the switch
             // in CreateParameter.
             return index == Params.Input.Count && Params.Input.Count < max;
