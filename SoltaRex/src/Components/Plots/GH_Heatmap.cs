@@ -76,8 +76,8 @@ namespace SoltaRex.Components.Plots
             DA.GetData(3, ref colorscale);
             DA.GetData(4, ref showScale);
 
-            // Accepts a preset name or JSON stop text; the component is passed in, presumably so
-            // problems can be reported on it.
+            // Accepts a preset name or JSON stop text; the component is passed in so invalid JSON
+            // is reported on it.
             var colorscaleValue = PlotlyHelper.ResolveColorscale(colorscale, this);
             
             var d = new Dictionary<string, object>

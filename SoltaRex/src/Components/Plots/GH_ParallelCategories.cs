@@ -120,8 +120,8 @@ namespace SoltaRex.Components.Plots
                 ? colorVals
                 : Enumerable.Range(0, n).Select(i => (double)i).ToList();
 
-            // ResolveColorscale receives this component, presumably to report bad input; its
-            // result goes into line.colorscale unchanged.
+            // ResolveColorscale receives this component to report invalid JSON on it; its result
+            // goes into line.colorscale unchanged.
             object colorscaleVal = PlotlyHelper.ResolveColorscale(colorscale, this);
 
             var line = new Dictionary<string, object>
