@@ -19,15 +19,13 @@ namespace SoltaRex.Upgrades {
             var helper = new GH_ComponentUpgradeHelper(oldComp, this.UpgradeTo);
             // Index 1 never appears as a first argument, so it gets no mapping; first arguments 2
             // to 4 pair with 1 to 3.
-            var newComp = helper
+            return helper
                 .MapInput(0, 0)
                 .MapInput(2, 1)
                 .MapInput(3, 2)
                 .MapInput(4, 3)
                 .MapAllOutputs()
                 .Execute();
-
-            return newComp;
         }
     }
 }

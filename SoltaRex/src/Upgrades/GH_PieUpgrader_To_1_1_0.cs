@@ -16,14 +16,12 @@ namespace SoltaRex.Upgrades {
             var helper = new GH_ComponentUpgradeHelper(oldComp, this.UpgradeTo);
             // Index 2 never appears as a first argument, so it gets no mapping; first argument 3
             // pairs with 2.
-            var newComp = helper
+            return helper
                 .MapInput(0, 0)
                 .MapInput(1, 1)
                 .MapInput(3, 2)
                 .MapAllOutputs()
                 .Execute();
-
-            return newComp;
         }
     }
 }

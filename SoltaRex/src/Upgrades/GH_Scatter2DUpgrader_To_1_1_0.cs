@@ -17,12 +17,10 @@ namespace SoltaRex.Upgrades {
             if (target is not IGH_Component oldComp) return null;
 
             var helper = new GH_ComponentUpgradeHelper(oldComp, this.UpgradeTo);
-            var newComp = helper
+            return helper
                     .MapAllInputs()
                     .MapAllOutputs()
                     .Execute();
-
-            return newComp;
         }
     }
     
@@ -42,12 +40,10 @@ namespace SoltaRex.Upgrades {
             if (target is not IGH_Component oldComp) return null;
 
             var helper = new GH_ComponentUpgradeHelper(oldComp, this.UpgradeTo);
-            var newComp = helper
+            return helper
                     .MapAllInputs()
                     .MapAllOutputs()
                     .Execute();
-
-            return newComp;
         }
     }
 }

@@ -16,12 +16,10 @@ namespace SoltaRex.Upgrades {
             var helper = new GH_ComponentUpgradeHelper(oldComp, this.UpgradeTo);
             // Unlike the Surface and Histogram upgraders, no index is skipped; all inputs and
             // outputs are mapped in bulk.
-            var newComp = helper
+            return helper
                     .MapAllInputs()
                     .MapAllOutputs()
                     .Execute();
-
-            return newComp;
         }
     }
 }

@@ -16,14 +16,12 @@ namespace SoltaRex.Upgrades {
             var helper = new GH_ComponentUpgradeHelper(oldComp, this.UpgradeTo);
             // Index 1 never appears as a first argument, so it gets no mapping; first arguments 2
             // and 3 pair with 1 and 2.
-            var newComp = helper
+            return helper
                 .MapInput(0, 0)
                 .MapInput(2, 1)
                 .MapInput(3, 2)
                 .MapAllOutputs()
                 .Execute();
-
-            return newComp;
         }
     }
 }

@@ -54,7 +54,7 @@ namespace SoltaRex.Components.Plots
                 ["type"] = "violin",
                 ["y"] = y,
                 ["box"] = new Dictionary<string, object> { ["visible"] = box },
-                ["points"] = points ? "all" : (object)false
+                ["points"] = points ? "all" : false
             };
 
             if (hasColor)

@@ -74,7 +74,7 @@ namespace SoltaRex.Components.Plots
             string mode = PlotlyHelper.MapIndex(modeIndex, modes, "markers");
             // Color.Empty becomes null so CreateMarker receives no color when none is set, and an
             // explicitly supplied empty color is also treated as none.
-            var marker = PlotlyHelper.CreateMarker(size, color == Color.Empty ? (Color?)null : color);
+            var marker = PlotlyHelper.CreateMarker(size, color == Color.Empty ? null : color);
 
             var trace = new Dictionary<string, object>
             {

@@ -71,8 +71,7 @@ namespace SoltaRex.Components.Plots.Obsolete
             // Any index outside 0 to 2 falls back to the empty string, which is plain counts.
             string norm = MapIndex(normIndex, normVals, "");
 
-            Color? c = color == Color.Empty ? (Color?)null : color;
-            var marker = CreateMarker(null, c);
+            var marker = CreateMarker(null, color == Color.Empty ? null : color);
 
             var data = new Dictionary<string, object>
             {
